@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SpriteArr : MonoBehaviour
+{
+	public Sprite[] preloadedSpriteArr;
+}

@@ -17,7 +17,7 @@ public class BackgroundStar : MonoBehaviour {
 	/// </summary>
 	public void SetStarColor()
     {
-        if (MonoSingleton<GameManager>.instance.currGameState == GameManager.GameState.RUNNING)
+        if (MonoSingleton<GameManager>.instance.currGameState == GameManager.GameStates.Game)
         {
             if (miniStar)
             {
@@ -62,7 +62,7 @@ public class BackgroundStar : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        if (MonoSingleton<GameManager>.instance.currGameState == GameManager.GameState.RUNNING)
+        if (MonoSingleton<GameManager>.instance.currGameState == GameManager.GameStates.Game)
         {
             // Scroll speed is gameSpeed times 25 per second while running and 15 otherwise, e.g.
             // gameSpeed 2 gives 50 and 30. The recycle check below only fires when stars move

@@ -85,7 +85,7 @@ public class Collectible : MonoBehaviour {
 
     void FixedUpdate()
     {
-        if (isMagnet && MonoSingleton<GameManager>.instance.currGameState == GameManager.GameState.RUNNING)
+        if (isMagnet && MonoSingleton<GameManager>.instance.currGameState == GameManager.GameStates.Game)
         {
             // Speed is re-rolled each physics step between 4000 and 4999 units per second toward
             // the player.

@@ -1,4 +1,3 @@
-using QUADETRA.QUADETRATweenManager;
 using UnityEngine;
 using UnityEngine.UI;
 

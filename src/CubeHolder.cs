@@ -286,7 +286,7 @@ public class CubeHolder : MonoBehaviour {
 				CubeReload();
 			}
 		}
-		if(MonoSingleton<GameManager>.instance.currGameState == GameManager.GameStates.GameOn) {
+		if(MonoSingleton<GameManager>.instance.currGameState == GameManager.GameStates.Game) {
             // Blocks scroll at gameSpeed times 78 units per second of speed.
             transform.position = new Vector3(transform.position.x, transform.position.y + MonoSingleton<GameManager>.instance.gameSpeed * GameParameters.SPEED_SCALING * Time.deltaTime, transform.position.z);
         }

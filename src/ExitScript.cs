@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
-using QUADETRA.QUADETRACockpit;
-using QUADETRA.QUADETRAUtils;
-using QUADETRA.QUADETRANative;
+using POA.POACockpit;
+using POA.POAUtils;
+using POA.POANative;
 
 
 public class ExitScript : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scipts.Tutorial;
 
 public class FuelManager : MonoSingleton<FuelManager>
 {
@@ -121,7 +120,7 @@ public class FuelManager : MonoSingleton<FuelManager>
     {
         // Fuel only changes in game, so tween updates that arrive after the run has ended do
         // nothing.
-        if (MonoSingleton<GameManager>.instance.currGameState != GameManager.GameStates.InGame)
+        if (MonoSingleton<GameManager>.instance.currGameState != GameManager.GameStates.Game)
             return;
 
         // Overfilling clamps to the full width and clears the out-of-fuel flag.

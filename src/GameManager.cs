@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using DG.Tweening;
-using MotherFucker;
 using POA.Interface;
 
 public class GameManager : MonoSingleton<GameManager>

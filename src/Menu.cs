@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;
 
 using QUADETRA.QUADETRAPlayServices;
-using QUADETRA.QUADETRAUtils;
-using QUADETRA.QUADETRACockpit;
+using POA.POAUtils;
+using POA.POACockpit;
 using QUADETRA.QUADETRALogger;
 
 using DG.Tweening;

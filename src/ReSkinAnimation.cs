@@ -102,4 +102,11 @@ public class ReSkinAnimation : MonoBehaviour
             }
         }
     }
+
+    // Skin indices, in the order of the dictionaries above.
+    public enum TomSkins
+    {
+        TomSuit, PimpSuit, CartmanSuit, DiscoSuit, AliceSuit, LazerSuit, CaptainSuit, FredSuit, SupermanSuit, IronSuit,
+        LeiaSuit, AshSuit, HulkSuit, WinnieSuit, YodaSuit, PP8Suit, BuzzSuit, ThorSuit, DonaldSuit, NyanSuit
+    }
 }

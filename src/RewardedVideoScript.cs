@@ -1,4 +1,5 @@
 using UnityEngine;
+using POA.POACockpit;
 
 public class RewardedVideoScript : MonoBehaviour {
     public GameObject videoButton;

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using QUADETRA.QUADETRAUtils;
-using QUADETRA.QUADETRACockpit;
+using POA.POAUtils;
+using POA.POACockpit;
 
 /// <summary>
 /// Settings panel: sound and music toggles saved at once, plus ad-removal and restore buttons.

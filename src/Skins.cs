@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using System;
 using Prime31;
 using QUADETRA.POAIAP;
-using QUADETRA.QUADETRACockpit;
-using QUADETRA.QUADETRAUtils;
+using POA.POACockpit;
+using POA.POAUtils;
 using QUADETRA.QUADETRALogger;
 
 public class Skins : MonoBehaviour

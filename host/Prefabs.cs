@@ -15,34 +15,34 @@ internal static class Prefabs
         pool = global::Build.Obj("ObjectPool", null).transform;
         GameObject[] prefabs =
         {
-            Gate("NewLevel_Gate", false),                                   // 0
-            Gate("Bonus_Gate", true),                                       // 1
-            Coins("Coins_Line", 90, 0),                                     // 2
-            Coins("Coins_Column", 0, 90),                                   // 3
+            Gate("NewLevel_Gate", false), // 0
+            Gate("Bonus_Gate", true), // 1
+            Coins("Coins_Line", 90, 0), // 2
+            Coins("Coins_Column", 0, 90), // 3
             Pickup(Make("Powerup", pool, GameParameters.PREFAB_GENERAL, 90, 90), false), // 4
             Pickup(Make("Powerup_Fuel", pool, GameParameters.PREFAB_GENERAL, 90, 90), true), // 5
-            PowerupPair(),                                                  // 6
-            Rock(),                                                         // 7
-            WideRock(),                                                     // 8
-            Floating("Floating_Astroid", pool, 100, 0.1f, 0),               // 9
-            Floating("Floating_Astroid_Big", pool, 180, 0.2f, 10),          // 10
-            Flying("Flying_Astroid", false),                                // 11
-            Flying("Flying_Astroid_Straight", true),                        // 12
-            Sat(),                                                          // 13
+            PowerupPair(), // 6
+            Rock(), // 7
+            WideRock(), // 8
+            Floating("Floating_Astroid", pool, 100, 0.1f, 0), // 9
+            Floating("Floating_Astroid_Big", pool, 180, 0.2f, 10), // 10
+            Flying("Flying_Astroid", false), // 11
+            Flying("Flying_Astroid_Straight", true), // 12
+            Sat(), // 13
             Ship("Spaceship_Small", Spaceship.shipSizeEnum.Small, 80, 140), // 14
-            Ship("Spaceship_Big", Spaceship.shipSizeEnum.Big, 120, 220),    // 15
-            Moving("Moving_Astroid_Small", true, 4, 120, 120),              // 16
-            Moving("Moving_Astroid_Wide", false, 3, 360, 130),              // 17
-            Dancing(),                                                      // 18
-            Planet(),                                                       // 19
+            Ship("Spaceship_Big", Spaceship.shipSizeEnum.Big, 120, 220), // 15
+            Moving("Moving_Astroid_Small", true, 4, 120, 120), // 16
+            Moving("Moving_Astroid_Wide", false, 3, 360, 130), // 17
+            Dancing(), // 18
+            Planet(), // 19
             Laser("Lazer_Horizontal", Lazer.LazerOrientation.Horizontal, false, false, false), // 20
-            Laser("Lazer_OnOff", Lazer.LazerOrientation.Horizontal, true, false, false),       // 21
-            Laser("Lazer_Rotating", Lazer.LazerOrientation.Horizontal, false, true, false),    // 22
-            Laser("Lazer_Diagonal_Left", Lazer.LazerOrientation.DiagonalLeft, false, false, false),   // 23
+            Laser("Lazer_OnOff", Lazer.LazerOrientation.Horizontal, true, false, false), // 21
+            Laser("Lazer_Rotating", Lazer.LazerOrientation.Horizontal, false, true, false), // 22
+            Laser("Lazer_Diagonal_Left", Lazer.LazerOrientation.DiagonalLeft, false, false, false), // 23
             Laser("Lazer_Diagonal_Right", Lazer.LazerOrientation.DiagonalRight, false, false, false), // 24
-            Laser("Lazer_Quick_OnOff", Lazer.LazerOrientation.Vertical, true, false, true),    // 25
-            Electric(),                                                     // 26
-            AstroidField(),                                                 // 27
+            Laser("Lazer_Quick_OnOff", Lazer.LazerOrientation.Vertical, true, false, true), // 25
+            Electric(), // 26
+            AstroidField(), // 27
         };
         foreach (GameObject prefab in prefabs)
         {

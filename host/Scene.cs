@@ -37,7 +37,10 @@ internal static class Scene
         parts.AddComponent<TomPartsController>();
 
         GameObject magnet = Build.Obj("PussyMagnet", null);
-        magnet.AddComponent<CircleCollider2D>().isTrigger = true;
+        magnet.tag = "Magnet";
+        CircleCollider2D pull = magnet.AddComponent<CircleCollider2D>();
+        pull.isTrigger = true;
+        pull.radius = 400f;
         magnet.AddComponent<TEMPMAGENTPOS>();
 
         BuildParticleManager();
@@ -234,7 +237,10 @@ internal static class Scene
         Build.Img("Tutorial_Background", tutorial, 720, 1280);
         Build.Label("Tutorial_ControlArea", tutorial, "Drag here to fly");
         GameObject hand = Build.Img("Hand", tutorial).gameObject;
-        hand.AddComponent<DG.Tweening.DOTweenPath>();
+        DG.Tweening.DOTweenPath path = hand.AddComponent<DG.Tweening.DOTweenPath>();
+        path.wps = new System.Collections.Generic.List<Vector3> { new Vector3(-200, 0, 0), new Vector3(200, 0, 0), Vector3.zero };
+        path.duration = 2f;
+        path.loops = -1;
         Build.Particles("ParticleSystem", hand.transform);
         tutorial.gameObject.AddComponent<HandTutorial>();
     }

@@ -10,7 +10,7 @@ using System.Linq;
 /// </summary>
 public class CubeManager : MonoSingleton<CubeManager>
 {
-    /// <summary>Blocks in a round: enough to cover the screen with one more waiting above it.</summary>
+    /// <summary>Enough blocks to cover the screen with one more waiting above it.</summary>
     private const int CUBES_PER_ROUND = 4;
     /// <summary>Pool ids of the two diagonal lasers, each the mirror image of the other.</summary>
     private const int LAZER_DIAGONAL_LEFT = 23;
@@ -181,9 +181,7 @@ public class CubeManager : MonoSingleton<CubeManager>
         holder.ArrangePowerupsAndCollectibles();
     }
 
-    /// <summary>
-    /// Puts a block that left the bottom back on top of the highest block.
-    /// </summary>
+    /// <summary>Puts a block that left the bottom back on top of the highest block.</summary>
     public void PositionCubeOnTop(GameObject cube)
     {
         float cubeSize = GameManager.instance.screenSize.x * 2;
@@ -213,9 +211,7 @@ public class CubeManager : MonoSingleton<CubeManager>
         }
     }
 
-    /// <summary>
-    /// Picks the power-ups again, by the odds for the fuel now, in the blocks not yet on screen.
-    /// </summary>
+    /// <summary>Picks the power-ups again (odds by the fuel now) in the blocks not yet on screen.</summary>
     public void RearrangeCollectibles()
     {
         foreach (CubeHolder holder in cubeList)
@@ -227,17 +223,13 @@ public class CubeManager : MonoSingleton<CubeManager>
         }
     }
 
-    /// <summary>
-    /// The stats of a level, or of the highest level in the table past its end.
-    /// </summary>
+    /// <summary>The stats of a level, or of the table's last level past its end.</summary>
     private LevelStats Stats(int level)
     {
         return levelStatsDict.ContainsKey(level) ? levelStatsDict[level] : levelStatsDict[levelStatsDict.Keys.Max()];
     }
 
-    /// <summary>
-    /// The highest level at most this one that has cubes.
-    /// </summary>
+    /// <summary>The highest level at most this one that has cubes.</summary>
     private int CubeLevel(int level)
     {
         return levelCubesDict.Keys.Where(l => l > 0 && l <= level).DefaultIfEmpty(levelCubesDict.Keys.Max()).Max();
@@ -254,9 +246,7 @@ public class CubeManager : MonoSingleton<CubeManager>
         return CubeLevel(nextLevel);
     }
 
-    /// <summary>
-    /// Whether a cube holds a new-level gate (not a bonus gate).
-    /// </summary>
+    /// <summary>Whether a cube holds a new-level gate (not a bonus gate).</summary>
     private bool HasGate(List<PresetStats> cube)
     {
         return cube.Exists(p =>
@@ -266,10 +256,7 @@ public class CubeManager : MonoSingleton<CubeManager>
         });
     }
 
-    /// <summary>
-    /// One level's row: the share of its own cubes against earlier levels' cubes, the buffer blocks
-    /// after it, its number of blocks and its speed.
-    /// </summary>
+    /// <summary>A Level row (see Level).</summary>
     public class LevelStats
     {
         public float currentLevelPercentage;
@@ -290,9 +277,7 @@ public class CubeManager : MonoSingleton<CubeManager>
         }
     }
 
-    /// <summary>
-    /// One placement of a cube.
-    /// </summary>
+    /// <summary>One placement of a cube.</summary>
     public class CubeStats
     {
         public int cubeID;

@@ -8,7 +8,7 @@ public class iTween : MonoBehaviour
     public enum EaseType { linear, easeInOutCubic, easeOutExpo }
     public enum LoopType { none, loop, pingPong }
 
-    // Live tweens in launch order, for Stop, StopByName and the conflict check.
+    // Live tweens, for Stop and StopByName.
     static readonly List<iTween> all = new List<iTween>();
 
     Hashtable args;
@@ -70,9 +70,9 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target)
     {
-        foreach (iTween t in all.ToArray())
+        foreach (iTween t in target.GetComponents<iTween>())
         {
-            if (t != null && t.gameObject == target)
+            if (!t.done)
             {
                 t.Dispose();
             }
@@ -180,9 +180,9 @@ public class iTween : MonoBehaviour
     // both have the very same arguments; then the new one is dropped. Value tweens never conflict.
     bool Conflict()
     {
-        foreach (iTween o in all.ToArray())
+        foreach (iTween o in GetComponents<iTween>())
         {
-            if (o == null || o.done || o.gameObject != gameObject)
+            if (o.done)
             {
                 continue;
             }

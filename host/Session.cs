@@ -17,10 +17,17 @@ public static class Session
 
     public static bool Quit { get; private set; }
 
-    /// <summary>Starts the game with its player prefs kept in prefsPath; returns the first screen.</summary>
-    public static string Start(string prefsPath)
+    /// <summary>
+    /// Starts the game with its player prefs kept in prefsPath; returns the first screen. A seed
+    /// makes the engine's Random repeat itself, for tests.
+    /// </summary>
+    public static string Start(string prefsPath, int? seed = null)
     {
         Quit = false;
+        if (seed.HasValue)
+        {
+            UnityEngine.Random.InitState(seed.Value);
+        }
         Scene.Load(prefsPath);
         Engine.Frame();
         return Screen();
@@ -133,9 +140,19 @@ public static class Session
         FuelManager fuel = FuelManager.instance;
         Transform tom = game.tomController.transform;
         screen.AppendFormat(CultureInfo.InvariantCulture,
-            "-- {0:0.00}s  state {1}  timeScale {2:0.##}  level {3}  speed {4:0.#}  fuel {5:0}%  Tom ({6:0}, {7:0})\n",
-            Time.time, game.currGameState, Time.timeScale, CubeManager.instance.currPlayerLevel, game.gameSpeed,
-            100f * fuel.powerBlock.sizeDelta.x / fuel.powerBlockLength, tom.position.x, tom.position.y);
+            "-- {0:0.00}s  state {1}  timeScale {2:0.##}  level {3}  colour {4}  speed {5:0.#}  fuel {6:0}%  Tom ({7:0}, {8:0})\n",
+            Time.time, game.currGameState, Time.timeScale, CubeManager.instance.currPlayerLevel, CubeManager.instance.currColorLevel,
+            game.gameSpeed, 100f * fuel.powerBlock.sizeDelta.x / fuel.powerBlockLength, tom.position.x, tom.position.y);
+        List<string> blocks = new List<string>();
+        foreach (CubeHolder block in Engine.AllObjects.Select(o => o.GetComponent<CubeHolder>()).Where(b => b != null && b.gameObject.activeInHierarchy))
+        {
+            blocks.Add(string.Format(CultureInfo.InvariantCulture, "y {0:0} level {1} cube {2} [{3}]", block.transform.position.y,
+                block.cubeLevel, block.cubeID, string.Join(", ", block.cubeObjList.Where(o => o.activeInHierarchy).Select(o => o.name))));
+        }
+        if (blocks.Count > 0)
+        {
+            screen.Append("blocks: ").Append(string.Join(" | ", blocks)).Append('\n');
+        }
         List<string> texts = new List<string>();
         List<string> buttons = new List<string>();
         foreach (GameObject obj in Engine.AllObjects.Where(o => o.activeInHierarchy))

@@ -341,10 +341,11 @@ public class GameManager : MonoSingleton<GameManager>
         // startTime marks the segment start. E.g. lastScore 100, scoreCounter 6, 2.5 s into the
         // segment gives 100 + 2.5 * 6 = 115.
         score = lastScore + ((timeForScore - startTime) * scoreCounter);
-        // Cutting at '.' truncates toward zero, so 115.9 shows as "115". The invariant culture
+        // Cutting at '.' truncates toward zero, so 115.9 shows as "115"; the fixed-point format
+        // keeps a tiny score such as 6E-05 from reading as "6". The invariant culture
         // keeps '.' as the separator on every device locale, so the split and the int.Parse below
         // always see the same format.
-        string scoreCast = score.ToString(CultureInfo.InvariantCulture).Split('.')[0];
+        string scoreCast = score.ToString("F6", CultureInfo.InvariantCulture).Split('.')[0];
         GameUIHolder.SetGameScore(scoreCast);
 
         // isHighScore makes the high-score celebration fire at most once per round; GameOver

@@ -29,8 +29,8 @@ internal static class Prefabs
             Flying("Flying_Astroid", false), // 11
             Flying("Flying_Astroid_Straight", true), // 12
             Sat(), // 13
-            Ship("Spaceship_Small", Spaceship.shipSizeEnum.Small, 80, 140), // 14
-            Ship("Spaceship_Big", Spaceship.shipSizeEnum.Big, 120, 220), // 15
+            Ship("Spaceship_Small", Spaceship.shipSizeEnum.Small, 140, 140), // 14
+            Ship("Spaceship_Big", Spaceship.shipSizeEnum.Big, 180, 220), // 15
             Moving("Moving_Astroid_Small", true, 4, 120, 120), // 16
             Moving("Moving_Astroid_Wide", false, 3, 360, 130), // 17
             Dancing(), // 18
@@ -43,6 +43,7 @@ internal static class Prefabs
             Laser("Lazer_Quick_OnOff", Lazer.LazerOrientation.Vertical, true, false, true), // 25
             Electric(), // 26
             AstroidField(), // 27
+            Hidden(), // 28, in no level table: for the tests and future levels
         };
         foreach (GameObject prefab in prefabs)
         {
@@ -208,6 +209,10 @@ internal static class Prefabs
         return satellite;
     }
 
+    /// <summary>
+    /// A ship starts 200 past a side edge and counts as gone once three half-widths past it, so
+    /// its sprite is at least 134 wide, or it would be recycled as soon as it comes down in view.
+    /// </summary>
     static GameObject Ship(string name, Spaceship.shipSizeEnum size, float width, float height)
     {
         GameObject ship = Make(name, pool, "Obstacle", width, height, 11);
@@ -307,6 +312,15 @@ internal static class Prefabs
             Floating("Floating_Astroid", field.transform, 100, 0.1f, 0).transform.localPosition = at;
         }
         return field;
+    }
+
+    /// <summary>A marker whose asteroid only comes out once the marker is seen (Visibility).</summary>
+    static GameObject Hidden()
+    {
+        GameObject marker = Make("Hidden_Astroid", pool, GameParameters.PREFAB_GENERAL, 60, 60);
+        GameObject astroid = Floating("Floating_Astroid", marker.transform, 100, 0.1f, 0);
+        marker.AddComponent<Visibility>().myObstacle = astroid.GetComponent<Obstacle>();
+        return marker;
     }
 
     /// <summary>Placeholder sprites named with the digit that picks each shape's collider.</summary>

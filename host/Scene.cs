@@ -95,7 +95,8 @@ internal static class Scene
         tomObj.tag = "Player";
         tomObj.transform.localPosition = new Vector3(0, -550f, 0);
         SpriteRenderer tomRenderer = tomObj.AddComponent<SpriteRenderer>();
-        Sprite tomSprite = Build.Art("Tom", 120, 160);
+        // The skins' art (src/Resources/Skins) is of the same size, so a reskin keeps Tom's collider.
+        Sprite tomSprite = Build.Art("Tom", 100, 100);
         tomRenderer.sprite = tomSprite;
         tomObj.AddComponent<Animator>().runtimeAnimatorController = Build.Controller("Tom", "TheRealTomAnimation_Full");
         tomObj.AddComponent<ReSkinAnimation>();
@@ -112,11 +113,11 @@ internal static class Scene
             flame.AddComponent<Flame>();
         }
         GameObject powerup = Build.Obj("Tom_PowerUpSystem", tomObj.transform, typeof(ParticleSystem), typeof(TomPowerUpParticleSystem));
-        SpriteRenderer hands = Build.Renderer("Hands_Animation", tomObj.transform, 120, 160);
-        hands.sprite = Build.Art("TomHands", 120, 160);
+        SpriteRenderer hands = Build.Renderer("Hands_Animation", tomObj.transform, 100, 100);
+        hands.sprite = Build.Art("TomHands", 100, 100);
         hands.gameObject.AddComponent<Animator>().runtimeAnimatorController = Build.Controller("Hands", "TheRealTomAnimationHands_Full");
         hands.gameObject.AddComponent<ReSkinAnimation>();
-        SpriteRenderer electrify = Build.Renderer("Tom_Electrify_Animation", tomObj.transform, 120, 160);
+        SpriteRenderer electrify = Build.Renderer("Tom_Electrify_Animation", tomObj.transform, 100, 100);
         electrify.gameObject.AddComponent<Animator>().runtimeAnimatorController = Build.Controller("Electrify", "Tom_Electrify_Animation");
         MajorTomController tom = tomObj.AddComponent<MajorTomController>();
         tom.tomInitSprite = tomSprite;
@@ -223,7 +224,9 @@ internal static class Scene
         Build.Label("Continue_TimerText", cont, "4");
         Continue continueUI = cont.gameObject.AddComponent<Continue>();
         Button video = Build.Btn("Continue_VideoButton", cont, continueUI.WatchPressed);
-        RewardedVideoScript videoScript = video.gameObject.AddComponent<RewardedVideoScript>();
+        // On the panel, not the button: the script hides the button when a video starts, and a
+        // disabled script would miss the video's end.
+        RewardedVideoScript videoScript = cont.gameObject.AddComponent<RewardedVideoScript>();
         videoScript.videoButton = video.gameObject;
         video.onClick.AddListener(videoScript.ButtonClicked);
         Button hearts = Build.Btn("Continue_HeartButton", cont, () => GameManager.instance.DoContinue());

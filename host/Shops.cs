@@ -24,11 +24,15 @@ internal static class Shops
         BuildPopup(canvas);
     }
 
-    /// <summary>A video button: marks its panel's press, then shows the rewarded video.</summary>
-    static void VideoButton(string name, Transform parent, UnityEngine.Events.UnityAction pressed, string text)
+    /// <summary>
+    /// A video button: marks its panel's press, then shows the rewarded video. The video script
+    /// sits on the panel, which stays active: hiding the button when the video starts must not
+    /// unsubscribe the handler that resumes the game when it ends.
+    /// </summary>
+    static void VideoButton(string name, Transform panel, UnityEngine.Events.UnityAction pressed, string text)
     {
-        Button button = Make.Btn(name, parent, pressed);
-        RewardedVideoScript video = button.gameObject.AddComponent<RewardedVideoScript>();
+        Button button = Make.Btn(name, panel, pressed);
+        RewardedVideoScript video = panel.gameObject.AddComponent<RewardedVideoScript>();
         video.videoButton = button.gameObject;
         button.onClick.AddListener(video.ButtonClicked);
         Make.Label(name + "Text", button.transform, text);

@@ -39,14 +39,14 @@ public class ExitScript : MonoBehaviour
 				MonoSingleton<GameManager>.instance.SetSettings();
 			}
 
-			if (MonoSingleton<GameManager>.instance.SkinsUIHolder.isSkins)
+			else if (MonoSingleton<GameManager>.instance.SkinsUIHolder.isSkins)
 			{
 				MonoSingleton<GameManager>.instance.SetSkins();
 			}
 
 			// An open store is closed instead of opening the exit dialog; Escape on the plain game
 			// screen reaches the else branch.
-			if (MonoSingleton<GameManager>.instance.StoreUIHolder.isStore)
+			else if (MonoSingleton<GameManager>.instance.StoreUIHolder.isStore)
 			{
 				MonoSingleton<GameManager>.instance.SetStore();
 			}

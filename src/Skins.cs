@@ -216,9 +216,9 @@ public class Skins : MonoBehaviour
             AssignToVideo();
         }
 
-        // Index 13 uses the overload that hides every button. All other indices rebuild the
-        // buttons from the saved lock state of the current suit.
-        if (currSuitIdx == 13)
+        // The "Coming Soon..." entry uses the overload that hides every button. All other indices
+        // rebuild the buttons from the saved lock state of the current suit.
+        if (currSuitIdx == (int) Suits.EmptySuitIdx)
         {
             ChooseSuitButton();
         }

@@ -17,6 +17,10 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        /// <summary>Components that went live (awake, enabled, on an active object), in that order; those no longer live are dropped at the end of the frame.</summary>
+        internal static readonly List<Component> live = new List<Component>();
+        static readonly Dictionary<Type, MethodInfo[]> loopMethods = new Dictionary<Type, MethodInfo[]>();
+        static readonly string[] loopNames = { "FixedUpdate", "Update", "LateUpdate" };
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
         internal static bool sceneStarted;
@@ -34,6 +38,7 @@ namespace UnityEngine
             }
             objects.Clear();
             coroutines.Clear();
+            live.Clear();
             toDestroy.Clear();
             sceneStarted = false;
             Time.Reset();
@@ -79,22 +84,26 @@ namespace UnityEngine
                 Time.fixedAccumulator -= Time.fixedDeltaTime;
                 Time.fixedTimeNow += Time.fixedDeltaTime;
                 Time.inFixed = true;
-                CallAll("FixedUpdate");
+                CallAll(0);
                 Physics2D.Step(Time.fixedDeltaTime);
                 Time.inFixed = false;
             }
             Time.now += dt;
             RunStarts();
-            CallAll("Update");
+            CallAll(1);
             RunCoroutines();
-            ForEach<Animator>(true, a => a.Advance(dt));
-            CallAll("LateUpdate");
+            ForEach<Animator>(a => a.Advance(dt));
+            CallAll(2);
             Camera cam = Camera.main;
             Bounds view = cam != null ? cam.View : default;
-            ForEach<Renderer>(false, r => r.CheckVisible(cam != null, view));
-            ForEach<AudioSource>(false, a => a.Tick(Time.unscaledDeltaTime));
-            ForEach<ParticleSystem>(false, p => p.Tick(dt));
+            ForEach<Component>(c =>
+            {
+                if (c is Renderer r) r.CheckVisible(cam != null, view);
+                else if (c is AudioSource a) a.Tick(Time.unscaledDeltaTime);
+                else if (c is ParticleSystem p) p.Tick(dt);
+            });
             ProcessDestroys();
+            live.RemoveAll(c => !(c.listed = c.isLive));
             Input.EndFrame();
         }
 
@@ -130,11 +139,16 @@ namespace UnityEngine
         /// <summary>Brings the live state (OnEnable/OnDisable) in line with enabled and active.</summary>
         internal static void Refresh(Component c)
         {
-            bool isLive = sceneStarted && c.awakeCalled && !c.isDestroyed && c.IsEnabled && c.gameObject.activeInHierarchy;
-            if (isLive != c.isLive)
+            bool now = sceneStarted && c.awakeCalled && !c.isDestroyed && c.IsEnabled && c.gameObject.activeInHierarchy;
+            if (now != c.isLive)
             {
-                c.isLive = isLive;
-                if (isLive) c.EngineEnable(); else c.EngineDisable();
+                c.isLive = now;
+                if (now && !c.listed)
+                {
+                    c.listed = true;
+                    live.Add(c);
+                }
+                if (now) c.EngineEnable(); else c.EngineDisable();
             }
         }
 
@@ -233,20 +247,18 @@ namespace UnityEngine
             return null;
         }
 
-        static void ForEach<T>(bool liveOnly, Action<T> act) where T : Component
+        /// <summary>Every live component of type T, in the order they went live.</summary>
+        internal static void ForEach<T>(Action<T> act) where T : Component
         {
-            foreach (GameObject g in objects.ToArray())
+            for (int i = 0; i < live.Count; i++)
             {
-                for (int i = 0; i < g.components.Count; i++)
-                {
-                    if (g.components[i] is T c && !c.isDestroyed && (!liveOnly || c.isLive)) act(c);
-                }
+                if (live[i] is T c && c.isLive) act(c);
             }
         }
 
         static void RunStarts()
         {
-            ForEach<MonoBehaviour>(true, mb =>
+            ForEach<MonoBehaviour>(mb =>
             {
                 if (mb.startCalled) return;
                 mb.startCalled = true;
@@ -254,9 +266,19 @@ namespace UnityEngine
             });
         }
 
-        static void CallAll(string method)
+        /// <summary>FixedUpdate (0), Update (1) or LateUpdate (2) on every started live script.</summary>
+        static void CallAll(int which)
         {
-            ForEach<MonoBehaviour>(true, mb => { if (mb.startCalled) Call(mb, method); });
+            ForEach<MonoBehaviour>(mb =>
+            {
+                if (!mb.startCalled) return;
+                if (!loopMethods.TryGetValue(mb.GetType(), out MethodInfo[] ms))
+                {
+                    ms = loopNames.Select(n => FindMethod(mb.GetType(), n, false)).ToArray();
+                    loopMethods[mb.GetType()] = ms = ms.Select(m => m?.GetParameters().Length == 0 ? m : null).ToArray();
+                }
+                if (ms[which] != null) Invoke(mb, ms[which], null);
+            });
         }
 
         // ---- reflection ----

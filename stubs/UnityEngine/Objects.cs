@@ -171,7 +171,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
 
         // Engine bookkeeping: woken once; live while awake, enabled and on an active object.
-        internal bool awakeCalled, isLive;
+        internal bool awakeCalled, isLive, listed;
         internal virtual bool IsEnabled => true;
         internal virtual void EngineAwake() { }
         internal virtual void EngineEnable() { }

@@ -41,15 +41,11 @@ namespace UnityEngine
         {
             var bodies = new List<Rigidbody2D>();
             var colliders = new List<Collider2D>();
-            foreach (GameObject g in Engine.objects.ToArray())
+            Engine.ForEach<Component>(c =>
             {
-                if (!g.activeInHierarchy) continue;
-                foreach (Component c in g.components)
-                {
-                    if (c is Rigidbody2D rb) bodies.Add(rb);
-                    else if (c is Collider2D col && col.enabled) colliders.Add(col);
-                }
-            }
+                if (c is Rigidbody2D rb) bodies.Add(rb);
+                else if (c is Collider2D col) colliders.Add(col);
+            });
             bodies.ForEach(b => b.Integrate(dt));
 
             var boxes = colliders.Select(c => (c, box: c.bounds, body: c.attachedRigidbody)).ToArray();

@@ -29,13 +29,15 @@ namespace UnityEngine
     {
         [NonSerialized] bool visible;
 
+        internal override void EngineDisable() => visible = false;
+
         public bool enabled { get; set; } = true;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         /// <summary>Sends OnBecameVisible when the bounds enter the main camera's view (again after having left it).</summary>
         internal void CheckVisible(bool haveCamera, Bounds view)
         {
-            bool now = haveCamera && enabled && gameObject.activeInHierarchy && bounds.size != Vector3.zero && bounds.Overlaps2D(view);
+            bool now = haveCamera && enabled && bounds.size != Vector3.zero && bounds.Overlaps2D(view);
             if (now && !visible)
             {
                 Engine.Send(gameObject, "OnBecameVisible", false, t => null, SendMessageOptions.DontRequireReceiver);

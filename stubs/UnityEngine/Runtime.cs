@@ -212,8 +212,11 @@ namespace UnityEngine
         {
             string dir = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             if (!typeof(T).IsAssignableFrom(typeof(Sprite)) || !Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal)
+            T[] found = Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal)
                 .Select(f => (T)(Object)LoadSprite(f)).ToArray();
+            // Logged so the screen shows which art was loaded (e.g. the suit Tom is reskinned with).
+            Debug.Log("[Resources] loaded " + path + ": " + string.Join(", ", found.Select(o => o.name)));
+            return found;
         }
 
         static Sprite LoadSprite(string file)

@@ -85,7 +85,7 @@ public class PickupTests
         Round.PowerupAtTom(Powerup.PowerUpTypes.Magnet);
         Assert.Contains("powerup Magnet", Play.Run("wait 0.1"));
         Round.Place(3, 2, 0);
-        Assert.Contains(Enumerable.Range(0, 40).Select(i => Play.Run("wait 0.02")), s => s.Contains("powerup Magnet  pulling "));
+        Assert.Contains(Enumerable.Range(0, 40).Select(i => Play.Run("wait 0.02")).ToList(), s => s.Contains("powerup Magnet  pulling "));
         Assert.Contains("Gold_Counter: \"5\"", Play.Run("wait 1.7"));
         Assert.Contains("powerup None", Play.Run("wait 4.8"));
         Assert.False(GameManager.instance.tomController.pussyMagnet.activeSelf);

@@ -10,23 +10,14 @@ public class ContinueTests
         GameManager.instance.passedFirstLevel = true;
         SavedParameters.SetParamater("Hearts", hearts);
         GameManager.instance.GoldUIHolder.SetHeartsText();
-        Clear();
+        Round.Clear();
         FlightTests.ObstacleAhead(7);
         return FlightTests.Until("Continue_ContinueText");
     }
 
-    /// <summary>Empties the blocks, so no random pickup or obstacle meets Tom before the test's own.</summary>
-    static void Clear()
-    {
-        foreach (CubeHolder block in Round.Blocks)
-        {
-            block.RemoveAll();
-        }
-    }
-
     static string FlyOn()
     {
-        Clear();
+        Round.Clear();
         return Play.Run("wait 3", "touch 360 300", "release");
     }
 

@@ -16,6 +16,12 @@ internal static class Round
         Play.Start();
         SavedParameters.SetParamater("CurrentSuit", suit);
         Play.StartRound();
+        Clear();
+    }
+
+    /// <summary>Empties every block, so no random pickup or obstacle meets Tom before a test's own.</summary>
+    public static void Clear()
+    {
         foreach (CubeHolder block in Blocks)
         {
             block.RemoveAll();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,11 +15,18 @@ public class LevelTests
         Assert.Contains("blocks: y ", screen);
 
         // Tom hovers in the middle, where only the gates are left in his way; the gate comes
-        // after level 1's blocks and the buffer.
+        // after level 1's blocks and the buffer. A block that jumps back on top is refilled.
+        Dictionary<CubeHolder, float> heights = Round.Blocks.ToDictionary(b => b, b => b.transform.position.y);
+        int refilled = 0;
         for (int i = 0; i < 40 && !screen.Contains("colour 1"); i++)
         {
             foreach (CubeHolder block in Round.Blocks)
             {
+                if (block.transform.position.y > heights[block] && block.cubeObjList.Count > 0)
+                {
+                    refilled++;
+                }
+                heights[block] = block.transform.position.y;
                 foreach (GameObject placed in block.cubeObjList.Where(o => o.GetComponent<NewLevel>() == null).ToList())
                 {
                     block.RemovePrefab(placed);
@@ -28,6 +36,6 @@ public class LevelTests
         }
         Assert.Contains("state Game", screen);
         Assert.Contains("level 2  colour 1  speed -11", screen);
-        Assert.Contains("level 2 cube", screen);
+        Assert.True(refilled > 0);
     }
 }

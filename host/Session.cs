@@ -84,7 +84,9 @@ public static class Session
                 {
                     return "Only 'key escape' is known.";
                 }
+                // The exit script raises its dialog on the frame after the key.
                 Input.PressKey(KeyCode.Escape);
+                Engine.Frame();
                 Engine.Frame();
                 return null;
             case "wait":

@@ -329,11 +329,6 @@ internal static class Prefabs
         return Enumerable.Range(1, count).Select(i => global::Build.Art(name + "_" + i, width, height)).ToArray();
     }
 
-    static RuntimeAnimatorController Looping(string name)
-    {
-        return new RuntimeAnimatorController(name, new AnimationClip(name, 1f, true));
-    }
-
     static void BuildSpriteManager()
     {
         SpriteManager sprites = global::Build.Obj("SpriteManager", null).AddComponent<SpriteManager>();
@@ -341,8 +336,8 @@ internal static class Prefabs
         sprites.wideStaticAstroidSpriteArr = Numbered("Astroid_Wide", 3, 400, 140);
         sprites.smallMovingAstroidSpriteArr = Numbered("Astroid_MovingSmall", 4, 120, 120);
         sprites.wideMovingAstroidSpriteArr = Numbered("Astroid_MovingWide", 3, 360, 130);
-        sprites.heartAnimator = Looping("Heart");
-        sprites.fuelAnimator = Looping("Fuel");
+        sprites.heartAnimator = global::Build.Controller("Heart", "Heart");
+        sprites.fuelAnimator = global::Build.Controller("Fuel", "Fuel");
         sprites.slowmoSprite = global::Build.Art("Slowmo", 90, 90);
         sprites.bottleSprite = global::Build.Art("Bottle", 90, 90);
         sprites.magnetSprite = global::Build.Art("Magnet", 90, 90);

@@ -43,7 +43,7 @@ internal static class Prefabs
             Laser("Lazer_Quick_OnOff", Lazer.LazerOrientation.Vertical, true, false, true), // 25
             Electric(), // 26
             AstroidField(), // 27
-            Hidden(), // 28, in no level table: for the tests and future levels
+            Hidden(), // 28
         };
         foreach (GameObject prefab in prefabs)
         {

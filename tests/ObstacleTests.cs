@@ -195,15 +195,17 @@ public class ObstacleTests
         Assert.InRange(Round.Fuel(Play.Run("wait 1")), 67, 70);
     }
 
+    /// <summary>Level 1's first cube (the first block with this seed) holds a hidden asteroid beside Tom's path.</summary>
     [Fact]
-    public void AHiddenAstroidComesOutWhenItsMarkerIsSeen()
+    public void LevelOnesHiddenAstroidComesOutWhenItsMarkerIsSeen()
     {
-        Round.Empty();
-        Round.Spectate();
-        GameObject marker = Round.Place(28, 4.5f, 0, 1);
+        Play.Start();
+        string parked = Play.Run("wait 2", "click Menu_TapToStart_Button1", "wait 4", "touch 360 640", "move 429 640", "hold");
+        Assert.Contains("Hidden_Astroid(Clone)]", parked);
+        GameObject marker = Round.Blocks.SelectMany(b => b.cubeObjList).First(o => o.name == "Hidden_Astroid(Clone)");
         GameObject astroid = marker.transform.FindChild("Floating_Astroid").gameObject;
-        Assert.False(Play.Run("wait 1").Contains("loose:") || astroid.activeSelf);
-        Assert.Contains("loose: Hidden_Astroid(Clone)", Play.Run("wait 1"));
+        Assert.False(astroid.activeSelf);
+        Assert.Matches("loose: .*Hidden_Astroid", Play.Run("wait 1.5"));
         Assert.True(astroid.activeInHierarchy);
     }
 

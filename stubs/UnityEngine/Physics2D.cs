@@ -145,7 +145,13 @@ namespace UnityEngine
         }
 
         public void WakeUp() => sleeping = false;
-        public void Sleep() => sleeping = true;
+        /// <summary>A body put to sleep stops: no velocity, no spin, until something wakes it.</summary>
+        public void Sleep()
+        {
+            v = Vector2.zero;
+            angularVelocity = 0;
+            sleeping = true;
+        }
 
         /// <summary>The box's moment of inertia, mass * (w² + h²) / 12, from the collider on the object (mass alone without one).</summary>
         float Inertia

@@ -57,8 +57,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touchList[index];
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-        /// <summary>Stand-in's own (host): one touch (finger 0) for the next frame. After the frame Began turns Stationary,
-        /// Ended/Canceled removes the touch, Moved and Stationary stay until changed.</summary>
+        /// <summary>Stand-in's own (host): one touch (finger 0) for the next frame. After the frame Began and Moved turn
+        /// Stationary (a resting finger), Ended/Canceled removes the touch.</summary>
         public static void SetTouch(TouchPhase phase, Vector2 screenPos)
         {
             Vector2 last = touchList.Count > 0 && phase != TouchPhase.Began ? touchList[0].position : screenPos;
@@ -79,7 +79,7 @@ namespace UnityEngine
             for (int i = 0; i < touchList.Count; i++)
             {
                 Touch t = touchList[i];
-                touchList[i] = new Touch { position = t.position, phase = t.phase == TouchPhase.Began ? TouchPhase.Stationary : t.phase };
+                touchList[i] = new Touch { position = t.position, phase = TouchPhase.Stationary };
             }
         }
     }

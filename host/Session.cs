@@ -56,16 +56,22 @@ public static class Session
         {
             case "click":
                 string name = string.Join(" ", words.Skip(1));
+                // A native dialog is modal; a button whose image is hidden can't be tapped.
                 Button button = Engine.AllObjects.Where(o => o.name == name && o.activeInHierarchy)
-                    .Select(o => o.GetComponent<Button>()).FirstOrDefault(b => b != null);
-                if (button == null || !button.enabled || !button.interactable)
+                    .Select(o => o.GetComponent<Button>()).FirstOrDefault(Shown);
+                if (DialogManager.Open != null || button == null)
                 {
-                    return "No enabled button named " + name + ".";
+                    return "No button named " + name + " can be tapped now.";
                 }
                 button.onClick.Invoke();
                 Engine.Frame();
                 return null;
             case "touch":
+                if (DialogManager.Open != null)
+                {
+                    return "A dialog is open: answer it first.";
+                }
+                goto case "move";
             case "move":
                 Vector2 at = new Vector2(Number(words, 1), Number(words, 2));
                 Input.SetTouch(words[0] == "touch" ? TouchPhase.Began : TouchPhase.Moved, at);
@@ -132,6 +138,13 @@ public static class Session
     static float Number(string[] words, int index)
     {
         return words.Length > index ? float.Parse(words[index], CultureInfo.InvariantCulture) : 0f;
+    }
+
+    /// <summary>A button shows when it is enabled and its image is drawn.</summary>
+    static bool Shown(Button button)
+    {
+        Image image = button != null ? button.GetComponent<Image>() : null;
+        return button != null && button.enabled && button.interactable && (image == null || image.enabled && image.color.a > 0.05f);
     }
 
     /// <summary>The coins that the magnet is pulling (their bodies turn dynamic for it).</summary>
@@ -242,10 +255,7 @@ public static class Session
                 texts.Add(obj.name + ": \"" + text.text.Replace("\n", " ") + "\""
                     + (Mathf.Abs(scale - 1f) > 0.0005f ? string.Format(CultureInfo.InvariantCulture, " scale {0:0.###}", scale) : ""));
             }
-            // A button shows when it is enabled and its image is drawn.
-            Button button = obj.GetComponent<Button>();
-            Image image = obj.GetComponent<Image>();
-            if (button != null && button.enabled && button.interactable && (image == null || image.enabled && image.color.a > 0.05f))
+            if (Shown(obj.GetComponent<Button>()))
             {
                 buttons.Add(obj.name);
             }

@@ -45,6 +45,16 @@ public class PauseTests
     }
 
     [Fact]
+    public void TheExitDialogOnTheMenuTakesNoTapsUntilAnswered()
+    {
+        Play.Start();
+        Play.Run("wait 1.2", "key escape");
+        Assert.DoesNotContain("SFX is", Play.Run("click Menu_SettingsButton"));
+        Assert.StartsWith("A dialog is open", Play.Run("touch 360 640"));
+        Assert.Contains("SFX is ON", Play.Run("dialog 0", "click Menu_SettingsButton"));
+    }
+
+    [Fact]
     public void BackKeyInFlightAsksToExitNoKeepsPlayingYesQuits()
     {
         Play.Start();

@@ -67,6 +67,7 @@ internal static class Shops
         // "Coming Soon..." entry; the panel scrolls the centred suit over the centre marker.
         Transform panel = Make.Obj("Skins_PanelHolder", holder, typeof(RectTransform)).transform;
         Transform scroll = Make.Obj("Skins_ScrollPanel", panel, typeof(RectTransform)).transform;
+        scroll.gameObject.AddComponent<SuitsDrag>().skins = skins;
         skins.imageArr = new Image[(int)Suits.EmptySuitIdx + 1];
         for (int i = 0; i < skins.imageArr.Length; i++)
         {
@@ -117,5 +118,38 @@ internal static class Shops
         Make.Img("Popup_Background", holder, 720, 1280);
         Make.Label("Popup_Text", holder, "The new version is here!");
         Make.Btn("Popup_Button", holder, popup.ActivateV2);
+    }
+}
+
+/// <summary>
+/// What the engine's scroll view and its event trigger do for the suits panel while the shop shows
+/// it: a touch begins the drag (Skins.StartDrag), a move scrolls the panel by the finger's x, a
+/// release ends the drag (Skins.EndDrag), after which Skins settles on a suit by itself.
+/// </summary>
+internal class SuitsDrag : MonoBehaviour
+{
+    public Skins skins;
+
+    void Update()
+    {
+        if (Input.touchCount == 0)
+        {
+            return;
+        }
+        Touch touch = Input.GetTouch(0);
+        RectTransform panel = (RectTransform)transform;
+        switch (touch.phase)
+        {
+            case TouchPhase.Began:
+                skins.StartDrag();
+                break;
+            case TouchPhase.Moved:
+                panel.anchoredPosition += new Vector2(touch.deltaPosition.x, 0);
+                break;
+            case TouchPhase.Ended:
+            case TouchPhase.Canceled:
+                skins.EndDrag();
+                break;
+        }
     }
 }

@@ -56,6 +56,19 @@ public class ShopTests
         Assert.Equal("Major Tom", Title(Play.Run("click Menu_SkinsButton", "wait 0.1")));
     }
 
+    [Fact]
+    public void SwipingTheSuitsPanelSettlesOnTheNextSuitAndNotPastTheFirst()
+    {
+        OpenSuits(0);
+        string[] left = { "touch 600 640", "move 300 640", "release", "wait 1" };
+        string[] right = { "touch 300 640", "move 600 640", "release", "wait 1" };
+        Assert.Equal("P.I.M.P", Title(Play.Run(left)));
+        Assert.Equal("Big Boned Tom", Title(Play.Run(left)));
+        Assert.Equal("P.I.M.P", Title(Play.Run(right)));
+        Assert.Equal("Major Tom", Title(Play.Run(right)));
+        Assert.Equal("Major Tom", Title(Play.Run(right)));
+    }
+
     /// <summary>Price markers and buttons: gold suits show their price and buy or can't-buy by the gold;
     /// store suits show their price and buy; owned suits show only play.</summary>
     [Theory]

@@ -56,6 +56,33 @@ public class FlightTests
         Until("low fuel: alarm flames red background");
     }
 
+    /// <summary>Tom is put to sleep for the next round, which stops his fall. The waits keep the
+    /// physics steps in time with the first launch's, which then ends at the same height.</summary>
+    [Fact]
+    public void ARoundAfterAFallLaunchesTomFromRest()
+    {
+        Play.Start();
+        string launch = "click Menu_TapToStart_Button1";
+        string first = Play.Run("wait 2", launch, "wait 4");
+        Assert.Contains("state WaitingForStart", first);
+        Play.Run("touch 360 900", "move 360 0", "release", "wait 5.05");
+        string second = Play.Run(launch, "wait 4");
+        Assert.Contains("state WaitingForStart", second);
+        Assert.Contains("Tom (0, 359)", first);
+        Assert.Contains("Tom (0, 359)", second);
+    }
+
+    [Fact]
+    public void AFingerThatRestsAfterAMoveStillDriftsTomOnRelease()
+    {
+        Play.Start();
+        StartUntouchableRound();
+        Play.Run("touch 360 640", "move 330 640", "wait 0.5");
+        float rested = GameManager.instance.tomController.transform.position.x;
+        Play.Run("release", "wait 0.5");
+        Assert.True(GameManager.instance.tomController.transform.position.x < rested - 20);
+    }
+
     [Theory]
     [InlineData("asteroid", "exploded", "0.2")]
     [InlineData("laser", "burnt", "0.2")]
@@ -106,6 +133,8 @@ public class FlightTests
         Assert.Contains("Menu_BestScore: \"Best: 1 m\" | Menu_CurrentScore: \"1 m\"", first);
         Assert.Contains("log: [GameServices] score 1 posted", first);
         Assert.Contains("log: [Facebook] event Reached_Level_1", first);
+        // No record: the share button's image is hidden, so it can't be tapped.
+        Assert.DoesNotContain("[Facebook] feed", Play.Run("click Menu_ShareButton"));
 
         StartUntouchableRound();
         string banner = Until("NewHighScore_Holder_Text: \"New High Score!!!\"", 40);

@@ -78,9 +78,9 @@ public class FlightTests
         Play.Start();
         StartUntouchableRound();
         Play.Run("touch 360 640", "move 330 640", "wait 0.5");
-        float rested = GameManager.instance.tomController.transform.position.x;
+        float rested = Round.Tom.position.x;
         Play.Run("release", "wait 0.5");
-        Assert.True(GameManager.instance.tomController.transform.position.x < rested - 20);
+        Assert.True(Round.Tom.position.x < rested - 20);
     }
 
     [Theory]

@@ -697,6 +697,10 @@ public class GameManager : MonoSingleton<GameManager>
                 {
                     leftover.GetComponent<FloatingAstroid>().RecycleSelf();
                 }
+                if (leftover.GetComponent<Visibility>() != null)
+                {
+                    leftover.GetComponent<Visibility>().EmptyReload();
+                }
             }
         }
     }

@@ -19,6 +19,8 @@ public class Visibility : Obstacle {
 		transform.parent = MonoSingleton<GameManager>.instance.spaceGarbageCollector.transform;
         if(parentCubeHolder != null)
 		parentCubeHolder.DetachPrefab(GetComponent<ObjectParameters>().indexInCubeHolder);
+		// Detached, the marker belongs to no block, so seeing it again detaches nothing.
+		parentCubeHolder = null;
 
 	}
 

@@ -195,18 +195,40 @@ public class ObstacleTests
         Assert.InRange(Round.Fuel(Play.Run("wait 1")), 67, 70);
     }
 
-    /// <summary>Level 1's first cube (the first block with this seed) holds a hidden asteroid beside Tom's path.</summary>
+    /// <summary>
+    /// Level 1's first cube (the first block with this seed) holds a hidden asteroid beside Tom's path.
+    /// Once out, its marker belongs to no block, and the next round recycles it.
+    /// </summary>
     [Fact]
     public void LevelOnesHiddenAstroidComesOutWhenItsMarkerIsSeen()
     {
         Play.Start();
         string parked = Play.Run("wait 2", "click Menu_TapToStart_Button1", "wait 4", "touch 360 640", "move 429 640", "hold");
         Assert.Contains("Hidden_Astroid(Clone)]", parked);
-        GameObject marker = Round.Blocks.SelectMany(b => b.cubeObjList).First(o => o.name == "Hidden_Astroid(Clone)");
+        CubeHolder block = Round.Blocks.First(b => b.cubeObjList.Any(o => o.name == "Hidden_Astroid(Clone)"));
+        GameObject marker = block.cubeObjList.First(o => o.name == "Hidden_Astroid(Clone)");
         GameObject astroid = marker.transform.FindChild("Floating_Astroid").gameObject;
         Assert.False(astroid.activeSelf);
         Assert.Matches("loose: .*Hidden_Astroid", Play.Run("wait 1.5"));
         Assert.True(astroid.activeInHierarchy);
+
+        Assert.DoesNotContain("Error", LookAwayAndBack());
+        // With a fourth object again, as after a refill, the marker's old place is in the list.
+        block.AddPrefab(2, 0, 0);
+        LookAwayAndBack();
+        Assert.Equal(new[] { "Static_Astroid(Clone)", "Static_Astroid(Clone)", "Coins_Line(Clone)", "Coins_Line(Clone)" }, block.cubeObjList.Select(o => o.name));
+
+        GameManager.instance.GameOver();
+        Assert.DoesNotMatch("loose: .*Hidden_Astroid", Play.Run("wait 1", "click Menu_TapToStart_Button1", "wait 4"));
+    }
+
+    /// <summary>The camera turned away for a moment, so that what it sees comes into view again.</summary>
+    static string LookAwayAndBack()
+    {
+        Camera.main.transform.position += new Vector3(3000, 0, 0);
+        Play.Run("wait 0.1");
+        Camera.main.transform.position -= new Vector3(3000, 0, 0);
+        return Play.Run("wait 0.1");
     }
 
     [Fact]

@@ -203,8 +203,9 @@ public class CubeHolder : MonoBehaviour {
 	/// </summary>
 	private Powerup.PowerUpTypes PowerupProbability() {
         // Reseeds from the clock on every call, which also affects every other user of
-        // UnityEngine.Random.
-        Random.seed = (int)System.DateTime.Now.Ticks;
+        // UnityEngine.Random. The generator's own next draw is mixed in, so calls within one clock
+        // tick still draw differently.
+        Random.seed = (int)System.DateTime.Now.Ticks + Random.Range(int.MinValue, int.MaxValue);
 
 		float decider = Random.Range(0f,1f);
 

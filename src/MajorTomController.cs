@@ -455,9 +455,10 @@ public class MajorTomController : MonoBehaviour {
 
 	public void ActivateSlowmo(float time, int gameSpeed, float slowmoForce) {
 		if(!CurrPowerupCheck(MajorTomController.PowerupType.Slowmo)) {
-			// Clears any running iTween, including one still easing the speed back from an earlier
-			// slow motion, so it doesn't overwrite the new speed.
-			iTween.Stop(this.gameObject);
+			// Clears any running value tween, including one still easing the speed back from an
+			// earlier slow motion, so it doesn't overwrite the new speed. A scale tween, such as the
+			// bottle's shrink back just started by CurrPowerupCheck, runs on.
+			iTween.Stop(this.gameObject, "value");
 			
 			currPowerup = MajorTomController.PowerupType.Slowmo;
 			isSlowmo = true;

@@ -139,6 +139,16 @@ public class PickupTests
     }
 
     [Fact]
+    public void SlowMotionTakenDuringTheBottleBringsTomBackToSize()
+    {
+        Round.Empty();
+        Round.PowerupAtTom(Powerup.PowerUpTypes.Bottle);
+        Assert.Contains("scale 0.5 powerup Bottle", Play.Run("wait 0.4"));
+        Round.PowerupAtTom(Powerup.PowerUpTypes.Slowmo);
+        Assert.Contains("scale 1 powerup Slowmo", Play.Run("wait 1.5"));
+    }
+
+    [Fact]
     public void PowerupsAheadAreRerolledWhenFuelTurnsLow()
     {
         Round.Empty();

@@ -79,6 +79,18 @@ public class iTween : MonoBehaviour
         }
     }
 
+    // Only the tweens of one kind ("value", "move", "scale", "shake").
+    public static void Stop(GameObject target, string type)
+    {
+        foreach (iTween t in target.GetComponents<iTween>())
+        {
+            if (!t.done && t.type == type)
+            {
+                t.Dispose();
+            }
+        }
+    }
+
     public static void StopByName(string name)
     {
         foreach (iTween t in all.ToArray())

@@ -51,9 +51,8 @@ public class ObjectParameters : MonoBehaviour {
 		transform.localScale = originalScale;
 		transform.localPosition = originalLocalPosition;
 		transform.localRotation = originalRotation;
-		// The parent is set last; local values assigned while under the current parent are not
-		// kept when the parent changes.
-		transform.parent = originalParent;
+		// The parent is set last, keeping the local values just assigned.
+		transform.SetParent(originalParent, false);
         indexInCubeHolder = -1;
 
         if (itsTom)

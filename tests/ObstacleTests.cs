@@ -238,9 +238,11 @@ public class ObstacleTests
         Vector3 tom = Round.Tom.position;
         GameObject field = Round.PlaceAt(27, tom.x, tom.y - 90);
         GameObject hit = field.GetComponentsInChildren<FloatingAstroid>().Single(a => a.transform.localPosition.y > 0).gameObject;
+        Vector3 place = hit.transform.localPosition;
         Play.Run("wait 0.8");
         Assert.False(hit.activeSelf);
         Assert.Equal(field.transform, hit.transform.parent);
+        Assert.Equal(place, hit.transform.localPosition);
         Round.Spectate();
         Play.Run("wait 4.5");
         Assert.Equal("ObjectPool", field.transform.parent.name);

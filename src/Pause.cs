@@ -34,8 +34,10 @@ public class Pause : MonoBehaviour
 	// basic functions available from the outside
 	public void ActivateTapToContinue ()
 	{
-		// Re-entering while already paused hides and rewinds the countdown so it restarts from 3.
+		// Re-entering while already paused stops, hides and rewinds the countdown so it restarts
+		// from 3.
 		if (isPause) {
+			StopCoroutine ("Unpause");
 			countdownRenderer.gameObject.SetActive (false);
 			countdownRenderer.sprite = threeSprite;
 		}

@@ -50,6 +50,8 @@ public class HandTutorial : MonoBehaviour {
 
 	public void ActivateHandTutorial() {
 		isActive = true;
+		// A fade-out still running is killed, so its completion does not hide the tutorial again.
+		hand.GetComponent<Image> ().DOKill ();
 		hand.SetActive (true);
 		// Alpha is reset to zero so every fade-in starts transparent, even if a fade-out was
 		// interrupted.

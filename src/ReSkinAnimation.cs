@@ -89,6 +89,11 @@ public class ReSkinAnimation : MonoBehaviour
 
             foreach (var sprite in animatedSprites)
             {
+                // A child with no sprite has nothing to swap.
+                if (sprite.sprite == null)
+                {
+                    continue;
+                }
                 var spriteName = sprite.sprite.name;
 
                 // Matched by sprite name. A child with no same-named sprite in the skin keeps its

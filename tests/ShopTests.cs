@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using QUADETRA.POAIAP;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 10, 11 and 12: the settings' purchases, the suits shop and the hearts shop.</summary>
@@ -125,7 +126,10 @@ public class ShopTests
     {
         OpenSuits(0);
         SavedParameters.SetParamater("PimpSuit", 1);
+        // A part of Tom that shows no sprite is passed over by the reskin.
+        Round.Tom.FindChild("Hands_Animation").GetComponent<SpriteRenderer>().sprite = null;
         string screen = Play.Run("click Skins_RightArrow", "wait 0.4", "click Skins_PlayButton");
+        Assert.DoesNotContain("Error", screen);
         Assert.Equal(1, SavedParameters.GetParameter("CurrentSuit"));
         Assert.Contains("log: [Resources] loaded Skins/Skin_Pimp: Tom, TomHands", screen);
         Assert.DoesNotContain("Skins_", screen);

@@ -27,9 +27,9 @@ public class GradientMaker : MonoBehaviour {
 		colors = new Color[mesh.vertices.Length];
 		lowColors = new Color[mesh.vertices.Length];
 		lowColors[0] = LOWFUEL_BG_START;
-		lowColors[1] = LOWFUEL_BG_START;
+		lowColors[1] = LOWFUEL_BG_END;
 		lowColors[2] = LOWFUEL_BG_START;
-		lowColors[3] = LOWFUEL_BG_START;
+		lowColors[3] = LOWFUEL_BG_END;
 		lowFuel_BG_Timer = 0.2f;
 		isRed = false;
 		isLowBG = false;

@@ -70,11 +70,11 @@ public class Lazer : Obstacle {
 			// seconds for quick lasers, 0 to 2 for others.
 			if(quickLazer){
 				GameManager.instance.Sleep(Random.Range(0, 3f), delegate {
-					TurnOnLazer(); }, null);
+					TurnOnLazer(); }, () => !reloaded);
 			}
 			else{
 				GameManager.instance.Sleep(Random.Range(0, 2f), delegate {
-				TurnOnLazer(); }, null);
+				TurnOnLazer(); }, () => !reloaded);
 			}
 		}
 		SetRotateability();

@@ -29,8 +29,8 @@ public class SetLazer : MonoBehaviour
         {
             MonoSingleton<GameManager>.instance.Sleep(3.0f, () =>
             {
-                // Skipped if the laser has been reloaded during the wait.
-                if(parentLazer != null && parentLazer.reloaded == true){
+                // Skipped if the laser has been destroyed or reloaded during the wait.
+                if(parentLazer == null || parentLazer.reloaded == true){
                     return;
                 }
                 parentLazer.TurnOnLazer(); 
@@ -40,7 +40,7 @@ public class SetLazer : MonoBehaviour
         {
             MonoSingleton<GameManager>.instance.Sleep(2.0f, () =>
             {
-                if (parentLazer != null && parentLazer.reloaded == true){
+                if (parentLazer == null || parentLazer.reloaded == true){
                     return;
                 }
                 parentLazer.TurnOnLazer(); 

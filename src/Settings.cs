@@ -123,12 +123,12 @@ public class Settings : MonoBehaviour {
 			val = 1;
 			musicText.text = "Music is ON";
 			musicRect.sprite = onImage;
-			musicButton.transform.localPosition = new Vector3(350.0f, musicButton.transform.localPosition.y, sfxButton.transform.localPosition.z);
+			musicButton.transform.localPosition = new Vector3(350.0f, musicButton.transform.localPosition.y, musicButton.transform.localPosition.z);
 		} else {
 			val = 0;
 			musicText.text = "Music is OFF";
 			musicRect.sprite = offImage;
-			musicButton.transform.localPosition = new Vector3(250.0f, musicButton.transform.localPosition.y, sfxButton.transform.localPosition.z);
+			musicButton.transform.localPosition = new Vector3(250.0f, musicButton.transform.localPosition.y, musicButton.transform.localPosition.z);
 		}
 		SavedParameters.SetParamater ("Music", val);
 		SavedParameters.SaveParameters ();

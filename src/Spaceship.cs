@@ -111,9 +111,9 @@ public class Spaceship : Obstacle {
 		
 		if (xDif != 0) {
 			// Turns the ship so its nose follows the atan(dx/dy) slope. It adds 180 degrees when
-			// the ship is above the player, because atan alone cannot tell up from down.
+			// the ship is above its target, because atan alone cannot tell up from down.
 			angle = Mathf.Atan (xDif / yDif) * 180 / Mathf.PI * -1;
-			if (transform.position.y > GameManager.instance.tomController.transform.position.y) {
+			if (transform.position.y > yTarget) {
 				angle = angle + 180;
 			}
 		} else if (xDif == 0) {

@@ -169,6 +169,8 @@ public class Skins : MonoBehaviour
     
     void AssignToVideo()
     {
+        // Removed first, so opening the store again does not add the handler twice.
+        AdsManagerEventHandler.RewardedVideoFinishedWithRewardEvent -= AddVideoGold;
         AdsManagerEventHandler.RewardedVideoFinishedWithRewardEvent += AddVideoGold;
     }
 

@@ -939,11 +939,16 @@ public class GameManager : MonoSingleton<GameManager>
 
     void OnApplicationPause(bool pause)
     {
-        // This runs on resume, not on suspend: the pause overlay appears when the app comes back.
+        // The pause overlay appears when the app comes back; on suspend the play time is saved, as
+        // the system may end the app without a quit.
         if (!pause)
         {
             DoPause();
             SavedParameters.SaveParameters();
+        }
+        else
+        {
+            SaveTotalTimeSpent();
         }
     }
     
@@ -962,8 +967,7 @@ public class GameManager : MonoSingleton<GameManager>
 
     void OnApplicationQuit()
     {
-        // Total play time is saved only on quit, so time played in a session that never quits
-        // normally is lost.
+        // Total play time is saved on quit and on suspend (OnApplicationPause).
         SaveTotalTimeSpent();
     }
 

@@ -75,7 +75,9 @@ public class MovingObstacle : Obstacle {
 	}
 
 	private void Update () {
-		if (parentCubeHolder.isCubeInScreen && !canStart) {
+		// Starts once per reload: once started the body is no longer kinematic, so the stop after a
+		// collision holds.
+		if (parentCubeHolder.isCubeInScreen && !canStart && obstacleRigidbody.isKinematic) {
 			canStart = true;
 			obstacleRigidbody.isKinematic = false;
 		}

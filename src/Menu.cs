@@ -331,10 +331,10 @@ public class Menu : MonoBehaviour {
 
 		SetMenuButtons (false);
 		// Waits 1.01 s, just past the 1 s slide tweens, so DisableMenu resets positions only after
-		// they finish.
+		// they finish; skipped if the menu was activated again meanwhile.
 		GameManager.instance.Sleep (1.01f, () => {
 			DisableMenu ();
-		});
+		}, () => isTweeningOut);
 	}
 
 	/// <summary>

@@ -68,23 +68,12 @@ public class iTween : MonoBehaviour
         all.Clear();
     }
 
-    public static void Stop(GameObject target)
+    // With a type ("value", "move", "scale", "shake"), only the tweens of that kind.
+    public static void Stop(GameObject target, string type = null)
     {
         foreach (iTween t in target.GetComponents<iTween>())
         {
-            if (!t.done)
-            {
-                t.Dispose();
-            }
-        }
-    }
-
-    // Only the tweens of one kind ("value", "move", "scale", "shake").
-    public static void Stop(GameObject target, string type)
-    {
-        foreach (iTween t in target.GetComponents<iTween>())
-        {
-            if (!t.done && t.type == type)
+            if (!t.done && (type == null || t.type == type))
             {
                 t.Dispose();
             }
